@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 namespace VellaLin
@@ -430,14 +429,14 @@ namespace VellaLin
                 double progress = msecProgressTime / msecFadeinDur;
                 // The overlay alpha falls from 255 to 0 over the fade-in. At 500 ms of 1000 it is
                 // 255 * 0.5, or 127.
-                Color color = new Color( 255, 255, 255, (byte)(255 * ( 1.0f - progress ) ) );
+                Color color = new Color( (byte)255, (byte)255, (byte)255, (byte)(255 * ( 1.0f - progress ) ) );
                 spriteBatch.Draw( fadeTexture, new Vector2( 0.0f, 0.0f ), color );
             }
             if ( msecFadeoutBeginTime != default( double? ) ) {
                 // The overlay alpha rises from 0 as the fade-out runs. At 500 ms after it began it
                 // is about 127.
                 double progress = ( msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-                Color color = new Color( 255, 255, 255, (byte)(255 * ( progress ) ) );
+                Color color = new Color( (byte)255, (byte)255, (byte)255, (byte)(255 * ( progress ) ) );
                 spriteBatch.Draw( fadeTexture, new Vector2( 0.0f, 0.0f ), color );
             }
 

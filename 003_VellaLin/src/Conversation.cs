@@ -408,7 +408,7 @@ namespace VellaLin
                                 else if (fAlpha > 255)
                                     fAlpha = 255;
                                 placeNameFlowerColor[flowerIndex]
-                                    = new Color(255, 255, 255, fAlpha);
+                                    = new Color((byte)255, (byte)255, (byte)255, fAlpha);
                                 flowerIndex++;
                             });
                     }
@@ -429,18 +429,18 @@ namespace VellaLin
                     // The white overlay reaches only alpha 100 over 1800 ms and stays at that
                     // level behind the talk. The balloon fades in during the final 800 ms.
                     convWhiteColor = new Color(
-                        255,
-                        255,
-                        255,
+                        (byte)255,
+                        (byte)255,
+                        (byte)255,
                         (byte)(
                         convWhiteAEnd * (msecProgressTime - msecConvWhiteBeginTime) / msecConvWhiteDur));
 
                     if ((msecProgressTime - msecConvWhiteBeginTime) > msecConvWhiteDur - msecBalloonDur)
                     {
                         balloonColor = new Color(
-                            255,
-                            255,
-                            255,
+                            (byte)255,
+                            (byte)255,
+                            (byte)255,
                             (byte)(
                             255
                             * ((msecProgressTime - msecConvWhiteBeginTime)
@@ -1135,7 +1135,7 @@ namespace VellaLin
             if ((msecProgressTime) < msecFadeinDur)
             {
                 double alpha = (msecProgressTime) / msecFadeinDur;
-                Color fadeColor = new Color(255, 255, 255,
+                Color fadeColor = new Color((byte)255, (byte)255, (byte)255,
                     (byte)(255 * (1 - alpha)));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), fadeColor);
             }
@@ -1144,7 +1144,7 @@ namespace VellaLin
                 // The alpha rises from 0 as the fade-out runs. Example: 500 ms into the 1000 ms
                 // fade gives 127.
                 double alpha = (msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-                Color fadeColor = new Color(255, 255, 255,
+                Color fadeColor = new Color((byte)255, (byte)255, (byte)255,
                     (byte)(255 * (alpha)));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), fadeColor);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IHATOVWindowsGameLibrary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -299,7 +298,7 @@ namespace VellaLin
 				if (msecProgressTime < msecFadeinDur)
 				{
 					double alpha = msecProgressTime / msecFadeinDur;
-					Color color = new Color(255, 255, 255, (byte)(255 * (1 - alpha)));
+					Color color = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * (1 - alpha)));
 					spriteBatch.Draw(fadeTexture, new Vector2(0, 0), color);
 				}
 
@@ -309,7 +308,7 @@ namespace VellaLin
 					// Fade-out alpha rises from 0 to 1 over msecFadeoutDur. Update ends the screen
 					// soon after it passes 1, so the byte cast stays close to range.
 					double alpha = (msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-					Color color = new Color(255, 255, 255, (byte)(255 * alpha));
+					Color color = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * alpha));
 					spriteBatch.Draw(fadeTexture, new Vector2(0, 0), color);
 				}
 			}

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using IHATOVWindowsGameLibrary;
 
 namespace VellaLin
 {
@@ -147,13 +146,13 @@ namespace VellaLin
 			// This fade is drawn here because the base class's fade is turned off for this screen.
 			if (msecProgressTime < msecFadeinDur) {
 				double alpha = msecProgressTime / msecFadeinDur;
-				Color color = new Color (255, 255, 255, (byte)(255 * (1 - alpha)));
+				Color color = new Color ((byte)255, (byte)255, (byte)255, (byte)(255 * (1 - alpha)));
 				spriteBatch.Draw (fadeTexture, new Vector2 (0, 0), color);
 			}
 
 			if (msecFadeoutBeginTime != null) {
 				double alpha = (msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-				Color color = new Color (255, 255, 255, (byte)(255 * alpha));
+				Color color = new Color ((byte)255, (byte)255, (byte)255, (byte)(255 * alpha));
 				spriteBatch.Draw (fadeTexture, new Vector2 (0, 0), color);
 			}
 			

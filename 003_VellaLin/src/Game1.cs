@@ -127,7 +127,7 @@ namespace VellaLin
         currentProgress.Dispose();
 
         // ゲーム状態の保存する総プレイ時間を反映する
-        currentGameState.addTotalTime(gameTime.TotalRealTime);
+        currentGameState.addTotalTime(gameTime.TotalGameTime);
 
         // メッセージによって，ゲームの進行状態を処理ごとに動的に変更する
         if (msg.Equals("Op Credit Ended"))

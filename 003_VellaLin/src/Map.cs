@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
-using IHATOVWindowsGameLibrary;
 
 
 namespace VellaLin
@@ -805,7 +804,7 @@ namespace VellaLin
                 // Alpha falls linearly from 255 to 0 over the fade-in. At 250 ms the rate is 0.25,
                 // so alpha is (byte)(255 * 0.75) = 191.
                 double fadeInRate = msecProgressTime / msecFadeinDur;
-                Color fadeinColor = new Color(255, 255, 255,
+                Color fadeinColor = new Color((byte)255, (byte)255, (byte)255,
                             (byte)(255.0 * (1.0 - fadeInRate)));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), fadeinColor);
             }
@@ -816,7 +815,7 @@ namespace VellaLin
                 // 2000 ms fade-out the rate is 0.5, so alpha is 127.
                 double fadeOutRate =
                     (msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-                Color fadeOutColor = new Color(255, 255, 255,
+                Color fadeOutColor = new Color((byte)255, (byte)255, (byte)255,
                                             (byte)(255.0 * fadeOutRate));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), fadeOutColor);
             }

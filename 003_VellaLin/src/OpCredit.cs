@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using IHATOV;
 
 namespace VellaLin {
 	public class OpCredit : GameProgress {
@@ -78,7 +77,7 @@ namespace VellaLin {
 			// Stays null until the first Draw starts the video, so nothing runs before playback.
 			if (msecMovieBeginTime != null) {
 				// Real time is used so the movie timing does not depend on game time.
-				msecProgressRealTime = gameTime.TotalRealTime.TotalMilliseconds -
+				msecProgressRealTime = gameTime.TotalGameTime.TotalMilliseconds -
 					msecMovieBeginTime;
 
 				//フェードアウト開始時刻
@@ -115,8 +114,8 @@ namespace VellaLin {
 			// picture is first shown.
 			if (msecMovieBeginTime == null) {
 				//動画チェック
-				msecMovieBeginTime = gameTime.TotalRealTime.TotalMilliseconds;
-				msecProgressRealTime = gameTime.TotalRealTime.TotalMilliseconds -
+				msecMovieBeginTime = gameTime.TotalGameTime.TotalMilliseconds;
+				msecProgressRealTime = gameTime.TotalGameTime.TotalMilliseconds -
 					msecMovieBeginTime;
 				videoPlayer.Play(video);
 			}
@@ -147,7 +146,7 @@ namespace VellaLin {
 						ratioFadeout = 1.0;
 					}
 					// Example: 250 ms into the fade gives alpha 63 of 255.
-					Color aFade = new Color(255, 255, 255, (byte)(255.0 * ratioFadeout));
+					Color aFade = new Color((byte)255, (byte)255, (byte)255, (byte)(255.0 * ratioFadeout));
 					spriteBatch.Draw(fadeoutTexture, new Vector2(0.0f, 0.0f),
 						aFade);
 				}

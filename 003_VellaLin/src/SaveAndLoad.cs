@@ -352,7 +352,7 @@ namespace VellaLin
                 // The fade-in overlay runs from opaque to clear, e.g. at 250 ms alpha is 0.25 and
                 // the overlay is 191 of 255.
                 double alpha = (double)msecProgressTime / msecFadeinDur;
-                Color col = new Color(255, 255, 255, (byte)(255 * (1.0 - alpha)));
+                Color col = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * (1.0 - alpha)));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), col);
             }
             // フェードアウト
@@ -361,7 +361,7 @@ namespace VellaLin
                 // The fade-out overlay runs from clear toward opaque over 1000 ms, and the result
                 // is reported when it completes.
                 double alpha = ((double)msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
-                Color col = new Color(255, 255, 255, (byte)(255 * alpha));
+                Color col = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * alpha));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), col);
             }
 

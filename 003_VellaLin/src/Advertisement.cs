@@ -47,9 +47,7 @@ namespace VellaLin
             //ステージに必要なAssetのビルド
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
-            // The last two arguments open BGM.xwb as a streaming wave bank (offset 0, 2048
-            // packets), instead of loading the whole bank into memory.
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb",0,2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
             audio.Update();
@@ -161,7 +159,7 @@ namespace VellaLin
             Game.GraphicsDevice.Clear(Color.Blue);
 
             //描画の始め
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             //背景の表示
             spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);

@@ -105,9 +105,7 @@ namespace VellaLin
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
             waveZingle = new WaveBank(audio, "Content/ZINGLE.xwb");
-            // This wave bank is opened for streaming, with offset 0 and 2048 as the packet size,
-            // so the music is not loaded into memory all at once.
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb", 0, 2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundZingle = new SoundBank(audio, "Content/ZINGLE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
@@ -386,7 +384,7 @@ namespace VellaLin
         /// </summary>
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public override void Draw( GameTime gameTime ) {
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Clear runs right away, while the sprites are drawn only at End, so the white clear
             // still ends up beneath them.

@@ -175,7 +175,7 @@ namespace VellaLin
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
             waveZingle = new WaveBank(audio, "Content/ZINGLE.xwb");
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb", 0, 2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundZingle = new SoundBank(audio, "Content/ZINGLE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
@@ -363,7 +363,7 @@ namespace VellaLin
                     if ((msecProgressTime - msecPlaceNameBeginTime) < startFadeOutTime)
                     {
                         int flowerIndex = 0;
-                        placeNameFlowerColor.ForEach(E =>
+                        placeNameFlowerColor.ToList().ForEach(E =>
                             {
                                 byte fAlpha;
                                 if ((msecProgressTime - msecPlaceNameBeginTime)
@@ -1027,7 +1027,7 @@ namespace VellaLin
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);
 
             if (isBeginning && msecPlaceNameBeginTime == null)

@@ -236,7 +236,7 @@ namespace VellaLin
 
 		public override void Draw(GameTime gameTime)
 		{
-			spriteBatch.Begin();
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			// 背景描写
 			spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);

@@ -45,6 +45,9 @@ namespace VellaLin
       // メンバの初期化
       // グラフィックデバイスとコンテンツディレクトリ意を指定
       graphics = new GraphicsDeviceManager(this);
+      // 画面の配置は XNA 3.1 の既定の 800x600 を前提にしている
+      graphics.PreferredBackBufferWidth = 800;
+      graphics.PreferredBackBufferHeight = 600;
       Content.RootDirectory = "Content";
 
       // ゲーム全体の状態を保持するオブジェクトを生成する

@@ -127,9 +127,7 @@ namespace VellaLin
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
             waveZingle = new WaveBank(audio, "Content/ZINGLE.xwb");
-            // The BGM bank is a streaming wave bank (offset 0, packet size 2048), unlike the
-            // in-memory SE and ZINGLE banks.
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb", 0, 2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundZingle = new SoundBank(audio, "Content/ZINGLE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
@@ -742,7 +740,7 @@ namespace VellaLin
             Game.GraphicsDevice.Clear(Color.YellowGreen);
 
             //画面描画開始
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             //背景表示
             spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);

@@ -131,7 +131,7 @@ namespace VellaLin {
 			}
 
 			//前景フェードアウト
-			spriteBatch.Begin();
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 			spriteBatch.Draw(texture, new Vector2(0.0f, 0.0f),
 				Color.White);
 			if (msecFadeoutBeginTime.HasValue) {

@@ -378,9 +378,7 @@ namespace VellaLin
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
             waveZingle = new WaveBank(audio, "Content/ZINGLE.xwb");
-            // This bank is opened as streaming (offset 0, packet size 2048), unlike the in-memory
-            // SE and zingle banks.
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb", 0, 2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundZingle = new SoundBank(audio, "Content/ZINGLE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
@@ -1888,7 +1886,7 @@ namespace VellaLin
         public override void Draw(GameTime gameTime)
         {
             Game.GraphicsDevice.Clear(Color.BlueViolet);
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // draw backgeound
             spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);

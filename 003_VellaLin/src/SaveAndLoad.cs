@@ -283,7 +283,7 @@ namespace VellaLin
         {
             // Every draw below happens inside one Begin/End pair, in painter's order: background,
             // flowers, slots, text, then fade overlay.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // 画面クリア
             base.Game.GraphicsDevice.Clear(Color.White);

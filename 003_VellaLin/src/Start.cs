@@ -66,9 +66,7 @@ namespace VellaLin {
         public override void Initialize () {
             audio = new AudioEngine("Content/witchingIHATOVaudio.xgs");
             waveSE = new WaveBank(audio, "Content/SE.xwb");
-            // The music bank is opened as a streaming wave bank with offset 0 and packet size
-            // 2048, not loaded into memory.
-            waveBGM = new WaveBank(audio, "Content/BGM.xwb", 0, 2048);
+            waveBGM = new WaveBank(audio, "Content/BGM.xwb");
             soundSE = new SoundBank(audio, "Content/SE.xsb");
             soundBGM = new SoundBank(audio, "Content/BGM.xsb");
             audio.Update();
@@ -256,7 +254,7 @@ namespace VellaLin {
             // The background texture is drawn first, over the cleared screen.
             Game.GraphicsDevice.Clear(Color.Blue);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 spriteBatch.Draw(backgroundTexture, Vector2.Zero, Color.White);
                 spriteBatch.Draw(moonTexture, new Vector2(260, -10), Color.White);
                 backgroundThings.ForEach((E) => {

@@ -1,0 +1,28 @@
+using System.Diagnostics;
+using System.Linq;
+using Xunit;
+
+namespace VellaLin.Tests
+{
+    public class GameTests
+    {
+        [Fact]
+        public void TheOpeningCreditsEndWhenTheirVideoEndsAndTheTitleFollows()
+        {
+            using (Game1 game = TestDisplay.NewGame())
+            {
+                game.RunOneFrame();
+                Assert.IsType<OpCredit>(game.Components.Single());
+
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!(game.Components.Single() is Start) && clock.Elapsed.TotalSeconds < 15)
+                {
+                    game.RunOneFrame();
+                }
+                Assert.IsType<Start>(game.Components.Single());
+                // The placeholder video lasts 3 s, then the screen fades out for 1 s.
+                Assert.True(clock.Elapsed.TotalSeconds >= 4, clock.Elapsed.ToString());
+            }
+        }
+    }
+}

@@ -134,7 +134,7 @@ namespace VellaLin
 			// The base draws the diary first and ends its own batch, so this second batch draws
 			// the stamp and marker on top.
 			base.Draw (gameTime);
-			spriteBatch.Begin ();
+			spriteBatch.Begin (SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			spriteBatch.Draw (newStamp, newStampPos, newStampColor);
 			if (isNewUp) {

@@ -666,8 +666,9 @@ namespace VellaLin
                         int tempIndex = 0;
                         if (this.popupList.Count() != 0)
                         {
-                            this.popupList.ForEach(E =>
+                            while (tempIndex < this.popupList.Count)
                             {
+                                Popup E = this.popupList[tempIndex];
                                 if (E.IsEnd)
                                 {
                                     this.popupList.RemoveAt(tempIndex);
@@ -677,13 +678,14 @@ namespace VellaLin
                                     E.Update(this.totalPuzzleTime.TotalMilliseconds);
                                 }
                                 tempIndex++;
-                            });
+                            }
                         }
                         tempIndex = 0;
                         if (this.deleteList.Count() != 0)
                         {
-                            this.deleteList.ForEach(E =>
+                            while (tempIndex < this.deleteList.Count)
                             {
+                                Delete E = this.deleteList[tempIndex];
                                 if (E.IsEnd)
                                 {
                                     this.deleteList.RemoveAt(tempIndex);
@@ -693,7 +695,7 @@ namespace VellaLin
                                     E.Update(this.totalPuzzleTime.TotalMilliseconds);
                                 }
                                 tempIndex++;
-                            });
+                            }
                         }
 
                         if (currentBlock != -1)
@@ -1297,7 +1299,7 @@ namespace VellaLin
             // 置いたブロックが消えるかどうかを調べる．
             List<Vector2> appList = BlockSetting.blockApperence(blocks[currentBlock], currentBlockRot);
             int j = 0;
-            appList.ForEach(E =>
+            appList.ToList().ForEach(E =>
             {
                 E += this.currentBlockPos;
                 appList[j] = E;
@@ -1535,7 +1537,7 @@ namespace VellaLin
                     List<Vector2> tempPosList = new List<Vector2>();
 
                     int index = 0;
-                    fallBlockChainNum.ForEach(E =>
+                    fallBlockChainNum.ToList().ForEach(E =>
                     {
                         if (E != -1)
                         {

@@ -459,7 +459,7 @@ namespace VellaLin
                 Popup p = new Popup(popupTexture, archievementFont, popupPosition, totalPuzzleTime.TotalMilliseconds, "50％到達!!");
                 popupList.Add(p);
             }
-            if (prevArchivement < 0.9 && archievement >= 0.9)
+            if (prevArchivement < 0.7 && archievement >= 0.7)
             {
                 Popup p = new Popup(popupTexture, archievementFont, popupPosition, totalPuzzleTime.TotalMilliseconds, "70％到達!!");
                 popupList.Add(p);

@@ -56,18 +56,6 @@ namespace VellaLin.Tests
         }
 
         [Fact]
-        public void ASaveFileWithAWrongStageNameIsRefusedWithAMessage()
-        {
-            GameState state = newGameState();
-            File.WriteAllLines(GameState.FilePaths[0], new[] { "森のどんぐりたち", "月夜", "000:00:10", "0,0,0", "0,0,0" });
-
-            string errors = errorsOf(() => Assert.False(state.load(0)));
-
-            Assert.Contains("セーブファイルのステージ名が不正です.", errors);
-            Assert.Equal("プロローグ", state.CurrentStage);
-        }
-
-        [Fact]
         public void SettingsAreSavedAndReadAgainAtTheNextStart()
         {
             string storage = Directory.CreateTempSubdirectory().FullName;

@@ -9,20 +9,17 @@ namespace VellaLin.Tests
         [Fact]
         public void TheOpeningCreditsEndWhenTheirVideoEndsAndTheTitleFollows()
         {
-            using (Game1 game = TestDisplay.NewGame())
+            TestGame game = new TestGame();
+            Assert.IsType<OpCredit>(game.Components.Single());
+
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!(game.Components.Single() is Start) && clock.Elapsed.TotalSeconds < 15)
             {
                 game.RunOneFrame();
-                Assert.IsType<OpCredit>(game.Components.Single());
-
-                Stopwatch clock = Stopwatch.StartNew();
-                while (!(game.Components.Single() is Start) && clock.Elapsed.TotalSeconds < 15)
-                {
-                    game.RunOneFrame();
-                }
-                Assert.IsType<Start>(game.Components.Single());
-                // The placeholder video lasts 3 s, then the screen fades out for 1 s.
-                Assert.True(clock.Elapsed.TotalSeconds >= 4, clock.Elapsed.ToString());
             }
+            Assert.IsType<Start>(game.Components.Single());
+            // The placeholder video lasts 3 s, then the screen fades out for 1 s.
+            Assert.True(clock.Elapsed.TotalSeconds >= 4, clock.Elapsed.ToString());
         }
     }
 }

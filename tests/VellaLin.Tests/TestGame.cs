@@ -97,11 +97,11 @@ namespace VellaLin.Tests
             }
         }
 
-        // Runs until the screen of type T is on, at most msec of game time.
+        // Runs until a screen of type T is on, at most msec of game time.
         public T RunUntil<T>(double msec = 30000) where T : GameProgress
         {
             for (double t = 0; t < msec && !(Screen is T); t += 100) Run(100);
-            return Assert.IsType<T>(Screen);
+            return Assert.IsAssignableFrom<T>(Screen);
         }
 
         // Runs until the current screen ends, at most msec of game time, and gives its message.

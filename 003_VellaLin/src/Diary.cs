@@ -216,6 +216,8 @@ namespace VellaLin
 						// fade-out instead of cutting off.
 						zingleCue.Stop(AudioStopOptions.AsAuthored);
 					}
+					// 始まった時に押されていたキーは、離されてから受け付ける
+					if (!input.doEnter) canEnter = true;
 				}
 				else
 				{

@@ -101,6 +101,7 @@ namespace VellaLin
 					if (input.doEnter && canEnter) {
 						msecFadeoutBeginTime = msecProgressTime;
 					}
+					if (!input.doEnter) canEnter = true;
 				}
 
 				// The "new" marker waits 500 ms and then fades in over 1000 ms, so it is fully

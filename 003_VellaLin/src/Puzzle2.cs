@@ -496,9 +496,8 @@ namespace VellaLin
                         fallingDonguriPosX = donguriRand.Next((int)blockNum.X - 1);
                         canFall = true;
                         // The draw is repeated until the spawn cell lies outside the piece the
-                        // player is steering. The shape is read again on every try, so
-                        // currentBlock must be a valid index here.
-                        List<Vector2> blockShape = BlockSetting.blockApperence(blocks[currentBlock], currentBlockRot);
+                        // player is steering. On the frame a piece lands there is none.
+                        List<Vector2> blockShape = currentBlock == -1 ? new List<Vector2>() : BlockSetting.blockApperence(blocks[currentBlock], currentBlockRot);
                         blockShape.ForEach(E =>
                         {
                             if (E.X + currentBlockPos.X == fallingDonguriPosX &&

@@ -158,8 +158,9 @@ namespace VellaLin.Tests
         {
             TestGame game = new TestGame();
             onMap(game, "森のどんぐりたち", "6,6,6", "80,70,60");
-            game.Press(Keys.X, Keys.Enter);
-            Assert.Equal("Map Ended Diary", game.RunUntilEnded());
+            game.Press(Keys.X);
+            // Enter, still held as the diary starts, is taken only once it has been released.
+            game.Run(3000, Keys.Enter);
             game.RunUntil<Diary>();
             game.Run(1000);
             game.Press(Keys.Enter);

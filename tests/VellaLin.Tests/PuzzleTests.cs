@@ -191,9 +191,11 @@ namespace VellaLin.Tests
 
             Assert.Equal("Puzzle Ended Clear", finish(game, puzzle));
             Assert.Equal(1, JobTests.stateOf(game).ClearNumber[1]);
-            game.RunUntil<Conversation1>();
+            Conversation1 scene = game.RunUntil<Conversation1>();
             throughScene(game);
-            Assert.Equal("Conversation Ended Diary", game.RunUntilEnded());
+            // Enter, still held as the new stamp shows, is taken only once it has been released.
+            game.Run(2000, Keys.Enter);
+            Assert.Equal("Conversation Ended Diary", scene.EndedMsg);
             game.RunUntil<DiaryInConversation>();
             game.Run(3500);
             game.Press(Keys.Enter);
@@ -260,6 +262,23 @@ namespace VellaLin.Tests
             Assert.Equal("Advertisement Ended", game.RunUntilEnded());
             game.RunUntil<OpCredit>();
             Assert.Equal("プロローグ", JobTests.stateOf(game).CurrentMaxStage);
+        }
+
+        [Fact]
+        public void AnAcornDueOnTheFrameAPieceLandsStillFalls()
+        {
+            TestGame game = new TestGame();
+            Puzzle2 puzzle = mapPuzzle<Puzzle2>(game, "森のどんぐりたち");
+            List<int> acornX = get<List<int>>(puzzle, "donguriPosX");
+            for (int i = 0; i < 100 && acornX.Count == 0; i++) game.Run(100);
+            // The piece has rested on the floor for its lock delay, and the next acorn is due.
+            double now = get<TimeSpan>(puzzle, "totalPuzzleTime").TotalMilliseconds;
+            setPiece(puzzle, BlockSetting.block.BLOCK_3_1, new[] { 1, 2, 3 }, acornX[0] < 5 ? 7 : 2, 16);
+            set(puzzle, "msecBlockArriveTime", now - 400);
+            set(puzzle, "donguriFallTime", now - 20000);
+            game.Run(50);
+
+            Assert.NotEqual(-1, get<int>(puzzle, "fallingDonguriPosX"));
         }
     }
 }

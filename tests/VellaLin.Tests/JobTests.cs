@@ -63,9 +63,9 @@ namespace VellaLin.Tests
             onMap(game, "月夜のでんしんばしら");
             game.Press(Keys.Enter);
             Assert.Equal("Map Ended Selected 月夜のでんしんばしら", game.RunUntilEnded());
-            Conversation1 scene = game.RunUntil<Conversation1>();
+            game.RunUntil<Conversation1>();
             // Space fast-forwards every step of the script; then いいえ is chosen.
-            game.Run(20000, Keys.Space);
+            PuzzleTests.throughScene(game);
             game.Press(Keys.Down, Keys.Enter);
             Assert.Equal("Conversation Ended No", game.RunUntilEnded());
             game.RunUntil<Map>();

@@ -84,6 +84,27 @@ namespace VellaLin.Tests
             set(puzzle, "currentBlockFallBeginTime", get<TimeSpan>(puzzle, "totalPuzzleTime").TotalMilliseconds);
         }
 
+        // Rows from fromRow down are filled with 1s, and a piece of three 1s is dropped onto them.
+        static void dropOntoOnes(TestGame game, Puzzle puzzle, int fromRow)
+        {
+            int[,] board = get<int[,]>(puzzle, "blockPos");
+            for (int x = 0; x < 10; x++)
+                for (int y = fromRow; y < 17; y++) board[x, y] = 1;
+            setPiece(puzzle, BlockSetting.block.BLOCK_3_1, new[] { 1, 1, 1 }, 3, 0);
+            game.Run(2000, Keys.Down);
+        }
+
+        // The scenes that follow one another, each run through to its end message.
+        static void throughScenes(TestGame game, params string[] endings)
+        {
+            foreach (string ending in endings)
+            {
+                game.RunUntil<Conversation>();
+                throughScene(game);
+                Assert.Equal("Conversation Ended " + ending, game.RunUntilEnded());
+            }
+        }
+
         // Enter skips the score count and then ends the result screen.
         static string finish(TestGame game, Puzzle puzzle)
         {
@@ -101,21 +122,12 @@ namespace VellaLin.Tests
         {
             TestGame game = new TestGame();
             PuzzleStandard puzzle = newGamePuzzle(game);
-            int[,] board = get<int[,]>(puzzle, "blockPos");
-            for (int x = 0; x < 10; x++)
-                for (int y = 6; y < 17; y++) board[x, y] = 1;
-            setPiece(puzzle, BlockSetting.block.BLOCK_3_1, new[] { 1, 1, 1 }, 3, 0);
-            game.Run(2000, Keys.Down);
+            dropOntoOnes(game, puzzle, 6);
             Assert.Equal(113, get<int>(puzzle, "blockDeleteNumTotal"));
 
             Assert.Equal("Puzzle Ended Clear", finish(game, puzzle));
             Assert.Equal(1, JobTests.stateOf(game).ClearNumber[0]);
-            foreach (string next in new[] { "Next", "Next", "Clear" })
-            {
-                game.RunUntil<Conversation>();
-                throughScene(game);
-                Assert.Equal("Conversation Ended " + next, game.RunUntilEnded());
-            }
+            throughScenes(game, "Next", "Next", "Clear");
             game.RunUntil<Map>();
             Assert.Equal("月夜のでんしんばしら", JobTests.stateOf(game).CurrentMaxStage);
         }
@@ -200,12 +212,7 @@ namespace VellaLin.Tests
             game.Run(3500);
             game.Press(Keys.Enter);
             Assert.Equal("DiaryInConversation Ended", game.RunUntilEnded());
-            foreach (string next in new[] { "Next", "Clear" })
-            {
-                game.RunUntil<Conversation>();
-                throughScene(game);
-                Assert.Equal("Conversation Ended " + next, game.RunUntilEnded());
-            }
+            throughScenes(game, "Next", "Clear");
             game.RunUntil<Map>();
             Assert.Equal("森のどんぐりたち", JobTests.stateOf(game).CurrentMaxStage);
         }
@@ -215,11 +222,7 @@ namespace VellaLin.Tests
         {
             TestGame game = new TestGame();
             Puzzle1 puzzle = mapPuzzle<Puzzle1>(game, "月夜のでんしんばしら");
-            int[,] board = get<int[,]>(puzzle, "blockPos");
-            for (int x = 0; x < 10; x++)
-                for (int y = 12; y < 17; y++) board[x, y] = 1;
-            setPiece(puzzle, BlockSetting.block.BLOCK_3_1, new[] { 1, 1, 1 }, 3, 0);
-            game.Run(2000, Keys.Down);
+            dropOntoOnes(game, puzzle, 12);
 
             Assert.Equal("Puzzle Ended Not Clear", finish(game, puzzle));
             Assert.Equal(0, JobTests.stateOf(game).ClearNumber[1]);
@@ -253,9 +256,7 @@ namespace VellaLin.Tests
             game.Run(3500);
             game.Press(Keys.Enter);
             Assert.Equal("DiaryInConversation Ended", game.RunUntilEnded());
-            game.RunUntil<Conversation2_2>();
-            throughScene(game);
-            Assert.Equal("Conversation Ended End", game.RunUntilEnded());
+            throughScenes(game, "End");
             game.RunUntil<Advertisement>();
             game.Run(1000);
             game.Press(Keys.Enter);

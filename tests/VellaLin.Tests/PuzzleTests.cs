@@ -218,7 +218,7 @@ namespace VellaLin.Tests
         }
 
         [Fact]
-        public void TheMoonlitPuzzleIsLostOnceTwentyCellsAreErased()
+        public void TheMoonlitPuzzleIsLostOnceTwentyCellsAreErasedAndNoToARetryReturnsToTheMap()
         {
             TestGame game = new TestGame();
             Puzzle1 puzzle = mapPuzzle<Puzzle1>(game, "月夜のでんしんばしら");
@@ -227,6 +227,10 @@ namespace VellaLin.Tests
             Assert.Equal("Puzzle Ended Not Clear", finish(game, puzzle));
             Assert.Equal(0, JobTests.stateOf(game).ClearNumber[1]);
             game.RunUntil<Conversation1>();
+            throughScene(game);
+            game.Press(Keys.Down, Keys.Enter);
+            Assert.Equal("Conversation Ended Return", game.RunUntilEnded());
+            game.RunUntil<Map>();
         }
 
         [Fact]

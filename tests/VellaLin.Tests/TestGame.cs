@@ -42,7 +42,7 @@ namespace VellaLin.Tests
             {
                 int n = 90;
                 while (File.Exists("/tmp/.X" + n + "-lock")) n++;
-                xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + n + " -screen 0 1024x768x24 -nolisten tcp -terminate") { RedirectStandardError = true });
+                xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + n + " -screen 0 1024x768x24 -nolisten tcp -terminate"));
                 AppDomain.CurrentDomain.ProcessExit += (s, e) => { kill(xvfb.Id, 15); xvfb.WaitForExit(2000); };
                 for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++) Thread.Sleep(50);
                 setenv("DISPLAY", ":" + n, 1);

@@ -105,6 +105,23 @@ namespace VellaLin.Tests
             }
         }
 
+        // The new stamp is shown for its 3 s, then Enter ends it.
+        static void throughNewStamp(TestGame game)
+        {
+            game.RunUntil<DiaryInConversation>();
+            game.Run(3500);
+            game.Press(Keys.Enter);
+            Assert.Equal("DiaryInConversation Ended", game.RunUntilEnded());
+        }
+
+        // The forest puzzle's acorns, once the first one has landed.
+        static List<int> firstAcorn(TestGame game, Puzzle2 puzzle)
+        {
+            List<int> acornX = get<List<int>>(puzzle, "donguriPosX");
+            for (int i = 0; i < 100 && acornX.Count == 0; i++) game.Run(100);
+            return acornX;
+        }
+
         // Enter skips the score count and then ends the result screen.
         static string finish(TestGame game, Puzzle puzzle)
         {
@@ -208,10 +225,7 @@ namespace VellaLin.Tests
             // Enter, still held as the new stamp shows, is taken only once it has been released.
             game.Run(2000, Keys.Enter);
             Assert.Equal("Conversation Ended Diary", scene.EndedMsg);
-            game.RunUntil<DiaryInConversation>();
-            game.Run(3500);
-            game.Press(Keys.Enter);
-            Assert.Equal("DiaryInConversation Ended", game.RunUntilEnded());
+            throughNewStamp(game);
             throughScenes(game, "Next", "Clear");
             game.RunUntil<Map>();
             Assert.Equal("森のどんぐりたち", JobTests.stateOf(game).CurrentMaxStage);
@@ -240,8 +254,7 @@ namespace VellaLin.Tests
             Puzzle2 puzzle = mapPuzzle<Puzzle2>(game, "森のどんぐりたち");
             set(puzzle, "catchNumTotal", 9);
             // The first acorn rolls on the floor; walls and a lid around it shut it in one cell.
-            List<int> acornX = get<List<int>>(puzzle, "donguriPosX");
-            for (int i = 0; i < 100 && acornX.Count == 0; i++) game.Run(100);
+            List<int> acornX = firstAcorn(game, puzzle);
             int x = acornX[0], y = get<List<int>>(puzzle, "donguriPosY")[0];
             int[,] board = get<int[,]>(puzzle, "blockPos");
             if (x > 0) board[x - 1, y] = 1;
@@ -253,13 +266,8 @@ namespace VellaLin.Tests
 
             Assert.Equal("Puzzle Ended Clear", finish(game, puzzle));
             Assert.Equal(1, JobTests.stateOf(game).ClearNumber[2]);
-            game.RunUntil<Conversation2>();
-            throughScene(game);
-            Assert.Equal("Conversation Ended Diary", game.RunUntilEnded());
-            game.RunUntil<DiaryInConversation>();
-            game.Run(3500);
-            game.Press(Keys.Enter);
-            Assert.Equal("DiaryInConversation Ended", game.RunUntilEnded());
+            throughScenes(game, "Diary");
+            throughNewStamp(game);
             throughScenes(game, "End");
             game.RunUntil<Advertisement>();
             game.Run(1000);
@@ -274,8 +282,7 @@ namespace VellaLin.Tests
         {
             TestGame game = new TestGame();
             Puzzle2 puzzle = mapPuzzle<Puzzle2>(game, "森のどんぐりたち");
-            List<int> acornX = get<List<int>>(puzzle, "donguriPosX");
-            for (int i = 0; i < 100 && acornX.Count == 0; i++) game.Run(100);
+            List<int> acornX = firstAcorn(game, puzzle);
             // The piece has rested on the floor for its lock delay, and the next acorn is due.
             double now = get<TimeSpan>(puzzle, "totalPuzzleTime").TotalMilliseconds;
             setPiece(puzzle, BlockSetting.block.BLOCK_3_1, new[] { 1, 2, 3 }, acornX[0] < 5 ? 7 : 2, 16);

@@ -22,8 +22,8 @@ namespace IHATOV_ContentPipelineExtension
     public override List<string> Import(string filename, ContentImporterContext context)
     { 
       List<string> textContent;
-      FileStream fileStream= new FileStream(filename, FileMode.Open, FileAccess.Read);
-      StreamReader textReader= new StreamReader(fileStream);
+      using FileStream fileStream= new FileStream(filename, FileMode.Open, FileAccess.Read);
+      using StreamReader textReader= new StreamReader(fileStream);
       
       textContent= new List<string>();
       
@@ -185,7 +185,7 @@ namespace IHATOV_ContentPipelineExtension
               //再生開始時間
               position1=position2+1;
               position2= input[ScenarioIndex].Length;
-              PlayBGMTime.Add(double.Parse( input[ScenarioIndex].Substring(position1,position2-position1)));
+              PlayBGMTime.Add(double.Parse( input[ScenarioIndex].Substring(position1,position2-position1), System.Globalization.CultureInfo.InvariantCulture));
               
               ScenarioIndex++;
             }
@@ -215,7 +215,7 @@ namespace IHATOV_ContentPipelineExtension
 
               position1=position2+1;
               position2= input[ScenarioIndex].IndexOf(',',position1);
-              Time.Add(double.Parse(input[ScenarioIndex].Substring(position1,position2-position1)));
+              Time.Add(double.Parse(input[ScenarioIndex].Substring(position1,position2-position1), System.Globalization.CultureInfo.InvariantCulture));
               context.Logger.LogMessage("add time: "+Time[Time.Count-1]);
 
               position1=position2+1;

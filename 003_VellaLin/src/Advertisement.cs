@@ -205,6 +205,7 @@ namespace VellaLin
         /// </summary>
         public override void Begin()
         {
+            this.msecFadeoutBeginTime = null;
             base.Begin();            
         }
     }

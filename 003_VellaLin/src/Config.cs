@@ -191,9 +191,10 @@ namespace VellaLin
             
             // Input is ignored until the fade-in has finished.
             if( msecProgressTime >= msecFadeinDur ) {
-                // While a selection display time is set, menu input is ignored; the block after
-                // the menu starts the fade-out once msecSelDispDur has passed.
-                if( !( msecSelDispBeginTime != default( double? ) ) ) {
+                // While a selection display time is set or the fade-out runs, menu input is
+                // ignored; the block after the menu starts the fade-out once msecSelDispDur has
+                // passed.
+                if( !( msecSelDispBeginTime != default( double? ) ) && msecFadeoutBeginTime == default( double? ) ) {
                     // Any move blocks further input for msecMenuWeightDur (200 ms) after it, so a
                     // held key steps one item at a time instead of one item per frame.
                     if ( !( msecMenuWeightBegin != default(double?)

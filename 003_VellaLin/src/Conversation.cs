@@ -58,7 +58,7 @@ namespace VellaLin
             new Rectangle(450, 320, 70, 70),
             new Rectangle(330, 300, 30, 30),
             new Rectangle(300, 330, 20, 20),
-            new Rectangle(1850, 290, 10, 10),
+            new Rectangle(185, 290, 10, 10),
             new Rectangle(190, 300, 40, 40),
             new Rectangle(170, 260, 40, 40),
         };
@@ -321,7 +321,8 @@ namespace VellaLin
                 && isPreConv)
             {
                 double fMsecPNDur = msecPlaceNameDur;
-                if ((msecProgressTime - msecPlaceNameBeginTime) < msecPlaceNameDur)
+                // A hidden place name has nothing to animate and goes straight to the white fade.
+                if (isShowPlaceName && (msecProgressTime - msecPlaceNameBeginTime) < msecPlaceNameDur)
                 {
                     byte alpha = 255;
                     if ((msecProgressTime - msecPlaceNameBeginTime) < msecPlaceNameFadeInDur)

@@ -287,7 +287,7 @@ namespace VellaLin
 
             for (int i = 0; i < flowerRot.Count(); i++)
             {
-                flowerRot[i] = flowerRotStart[i] + MathHelper.ToRadians((float)((360 * totalPuzzleTime - (double)msecAnimationBeginTime) / msecAnimationDur));
+                flowerRot[i] = flowerRotStart[i] + MathHelper.ToRadians((float)(360 * (totalPuzzleTime - (double)msecAnimationBeginTime) / msecAnimationDur));
             }
 
             msecAnimeUpdateTime = totalPuzzleTime;

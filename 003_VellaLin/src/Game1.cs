@@ -251,6 +251,8 @@ namespace VellaLin
         else if(msg.Equals("Map Ended Exit"))
         {
           this.Exit();
+          // 終了したマップを再び登録しない
+          return;
         }
         else if (msg.Equals("Map Ended Save"))
         {

@@ -510,159 +510,181 @@ namespace VellaLin
 
                 // A StreamReader constructor never returns null, so this else branch never runs. A
                 // missing file throws an exception in the constructor instead.
-                if (sr != null)
+                // 行が欠けていたり数値が読めなかったりするファイルも、不正なセーブファイルとして報告する
+                try
                 {
-                    // 最高到達ステージ
-                    String maxstage = sr.ReadLine();
-                    // stageIDとの照合
-                    Boolean foundMaxStage = false;
-                    for (int i = 0; i < stageItems.Length; i++)
+                    if (sr != null)
                     {
-                        // A file with fewer lines gives a null string here, and calling Equals on
-                        // it throws instead of showing the message.
-                        if (maxstage.Equals(stageItems[i]))
+                        // 最高到達ステージ
+                        String maxstage = sr.ReadLine();
+                        // stageIDとの照合
+                        Boolean foundMaxStage = false;
+                        for (int i = 0; i < stageItems.Length; i++)
                         {
-                            currentMaxStage = (stageID)i;
-                            foundMaxStage = true;
-                            break;
+                            // A file with fewer lines gives a null string here, and calling Equals on
+                            // it throws; the catch below then shows the damaged-file message.
+                            if (maxstage.Equals(stageItems[i]))
+                            {
+                                currentMaxStage = (stageID)i;
+                                foundMaxStage = true;
+                                break;
+                            }
                         }
-                    }
-                    if (!foundMaxStage)
-                    {
-                        Guide.BeginShowMessageBox( PlayerIndex.One,
-                                                    "エラー",
-                                                    "セーブファイルのステージ名が不正です." +
-                                                    "\nGameState.load()",
-                                                    Common.MsgButton,
-                                                    0,
-                                                    MessageBoxIcon.Error,
-                                                    null,
-                                                    null
-                                                 );
-                        sr.Dispose();
-                        return false;
-                    }
-
-                    // 現在のステージ
-                    String current = sr.ReadLine();
-                    // stageIDとの照合
-                    Boolean foundCurrentStage = false;
-                    for (int i = 0; i < stageItems.Length; i++)
-                    {
-                        if (current.Equals(stageItems[i]))
+                        if (!foundMaxStage)
                         {
-                            currentStage = (stageID)i;
-                            foundCurrentStage = true;
-                            break;
+                            Guide.BeginShowMessageBox( PlayerIndex.One,
+                                                        "エラー",
+                                                        "セーブファイルのステージ名が不正です." +
+                                                        "\nGameState.load()",
+                                                        Common.MsgButton,
+                                                        0,
+                                                        MessageBoxIcon.Error,
+                                                        null,
+                                                        null
+                                                     );
+                            sr.Dispose();
+                            return false;
                         }
-                    }
-                    if (!foundCurrentStage)
-                    {
-                        Guide.BeginShowMessageBox( PlayerIndex.One,
-                                                    "エラー",
-                                                    "セーブファイルのステージ名が不正です." +
-                                                    "\nGameState.load()",
-                                                    Common.MsgButton,
-                                                    0,
-                                                    MessageBoxIcon.Error,
-                                                    null,
-                                                    null
-                                                 );
-                        sr.Dispose();
-                        return false;
-                    }
 
-                    //セーブしたゲームプレイ時間を「時:分:秒」でロード
-                    String time = sr.ReadLine(); //ゲームプレイ時間を時刻文字列で読み取る
-                    char[] delimiter = { ':' };
-                    String[] timeSplited = time.Split(delimiter);
-
-                    //加算するTimeSpanの作成
-                    totalTime = new TimeSpan(Int32.Parse(timeSplited[0])
-                                , Int32.Parse(timeSplited[1])
-                                , Int32.Parse(timeSplited[2]));
-
-                    //ロードした総プレイ時間を開始時間とする
-                    startTime = totalTime;
-
-                    //パズルステージのクリア数
-                    //セーブデータ中の文字列を分割して初期化する
-                    String clearStr = sr.ReadLine();
-                    char[] clearDelimiter = { ',' };
-                    String[] clearSplited = clearStr.Split(clearDelimiter);
-                    // The count of comma-separated fields must equal puzzleStage, so a save
-                    // written with a different number of puzzle stages is rejected.
-                    if (clearNumber.Length == clearSplited.Length)
-                    {
-                        for (int i = 0; i < clearNumber.Length; i++)
+                        // 現在のステージ
+                        String current = sr.ReadLine();
+                        // stageIDとの照合
+                        Boolean foundCurrentStage = false;
+                        for (int i = 0; i < stageItems.Length; i++)
                         {
-                            clearNumber[i] = Int32.Parse(clearSplited[i]);
+                            if (current.Equals(stageItems[i]))
+                            {
+                                currentStage = (stageID)i;
+                                foundCurrentStage = true;
+                                break;
+                            }
+                        }
+                        if (!foundCurrentStage)
+                        {
+                            Guide.BeginShowMessageBox( PlayerIndex.One,
+                                                        "エラー",
+                                                        "セーブファイルのステージ名が不正です." +
+                                                        "\nGameState.load()",
+                                                        Common.MsgButton,
+                                                        0,
+                                                        MessageBoxIcon.Error,
+                                                        null,
+                                                        null
+                                                     );
+                            sr.Dispose();
+                            return false;
+                        }
+
+                        //セーブしたゲームプレイ時間を「時:分:秒」でロード
+                        String time = sr.ReadLine(); //ゲームプレイ時間を時刻文字列で読み取る
+                        char[] delimiter = { ':' };
+                        String[] timeSplited = time.Split(delimiter);
+
+                        //加算するTimeSpanの作成
+                        totalTime = new TimeSpan(Int32.Parse(timeSplited[0])
+                                    , Int32.Parse(timeSplited[1])
+                                    , Int32.Parse(timeSplited[2]));
+
+                        //ロードした総プレイ時間を開始時間とする
+                        startTime = totalTime;
+
+                        //パズルステージのクリア数
+                        //セーブデータ中の文字列を分割して初期化する
+                        String clearStr = sr.ReadLine();
+                        char[] clearDelimiter = { ',' };
+                        String[] clearSplited = clearStr.Split(clearDelimiter);
+                        // The count of comma-separated fields must equal puzzleStage, so a save
+                        // written with a different number of puzzle stages is rejected.
+                        if (clearNumber.Length == clearSplited.Length)
+                        {
+                            for (int i = 0; i < clearNumber.Length; i++)
+                            {
+                                clearNumber[i] = Int32.Parse(clearSplited[i]);
+                            }
+                        }
+                        else
+                        {
+                            Guide.BeginShowMessageBox( PlayerIndex.One,
+                                                        "エラー",
+                                                        "セーブファイルのステージクリア数が" +
+                                                        "不正です." +
+                                                        "\nGameState.load()",
+                                                        Common.MsgButton,
+                                                        0,
+                                                        MessageBoxIcon.Error,
+                                                        null,
+                                                        null
+                                                     );
+                            sr.Dispose();
+                            return false;
+                        }
+
+                        //スコア
+                        String scoreStr = sr.ReadLine();
+                        String[] scoreSplited = scoreStr.Split(clearDelimiter);
+                        if (score.Length == scoreSplited.Length)
+                        {
+                            for (int i = 0; i < score.Length; i++)
+                            {
+                                // Parsed as an integer although the array holds doubles. This matches
+                                // save only while the scores are whole numbers, which holds because
+                                // setScore stores integers.
+                                score[i] = Int32.Parse(scoreSplited[i]);
+                            }
+                        }
+                        else
+                        {
+                            Guide.BeginShowMessageBox( PlayerIndex.One,
+                                                        "エラー",
+                                                        "セーブファイルのスコアが" +
+                                                        "不正です." +
+                                                        "\nGameState.load()",
+                                                        Common.MsgButton,
+                                                        0,
+                                                        MessageBoxIcon.Error,
+                                                        null,
+                                                        null
+                                                     );
+                            sr.Dispose();
+                            return false;
                         }
                     }
                     else
                     {
                         Guide.BeginShowMessageBox( PlayerIndex.One,
-                                                    "エラー",
-                                                    "セーブファイルのステージクリア数が" +
-                                                    "不正です." +
-                                                    "\nGameState.load()",
-                                                    Common.MsgButton,
-                                                    0,
-                                                    MessageBoxIcon.Error,
-                                                    null,
-                                                    null
-                                                 );
-                        sr.Dispose();
+                                                "エラー",
+                                                "ロード先のパスが不正です." +
+                                                "\nGameState.load()",
+                                                Common.MsgButton,
+                                                0,
+                                                MessageBoxIcon.Error,
+                                                null,
+                                                null
+                                             );
                         return false;
                     }
 
-                    //スコア
-                    String scoreStr = sr.ReadLine();
-                    String[] scoreSplited = scoreStr.Split(clearDelimiter);
-                    if (score.Length == scoreSplited.Length)
-                    {
-                        for (int i = 0; i < score.Length; i++)
-                        {
-                            // Parsed as an integer although the array holds doubles. This matches
-                            // save only while the scores are whole numbers, which holds because
-                            // setScore stores integers.
-                            score[i] = Int32.Parse(scoreSplited[i]);
-                        }
-                    }
-                    else
-                    {
-                        Guide.BeginShowMessageBox( PlayerIndex.One,
-                                                    "エラー",
-                                                    "セーブファイルのスコアが" +
-                                                    "不正です." +
-                                                    "\nGameState.load()",
-                                                    Common.MsgButton,
-                                                    0,
-                                                    MessageBoxIcon.Error,
-                                                    null,
-                                                    null
-                                                 );
-                        sr.Dispose();
-                        return false;
-                    }
+                    sr.Dispose();
+                    return true;
                 }
-                else
+                catch (Exception)
                 {
                     Guide.BeginShowMessageBox( PlayerIndex.One,
-                                            "エラー",
-                                            "ロード先のパスが不正です." +
-                                            "\nGameState.load()",
-                                            Common.MsgButton,
-                                            0,
-                                            MessageBoxIcon.Error,
-                                            null,
-                                            null
-                                         );
+                                                "エラー",
+                                                "セーブファイルが不正です." +
+                                                "\nGameState.load()",
+                                                Common.MsgButton,
+                                                0,
+                                                MessageBoxIcon.Error,
+                                                null,
+                                                null
+                                             );
                     return false;
                 }
-
-                sr.Dispose();
-                return true;
+                finally
+                {
+                    sr.Dispose();
+                }
             }
             else
             {
@@ -723,19 +745,30 @@ namespace VellaLin
                 {
                     // セーブファイルがある場合はセーブファイルの内容を取得する
                     System.IO.StreamReader sr = new System.IO.StreamReader(filePaths[i]);
-                    retTitles[i] = sr.ReadLine();//１行目は最高到達ステージ
-                    sr.ReadLine();//２行目は現在のステージ
+                    try
+                    {
+                        // 空のファイルはNO DATAとする
+                        retTitles[i] = sr.ReadLine() ?? nodata;//１行目は最高到達ステージ
+                        sr.ReadLine();//２行目は現在のステージ
 
-                    //３行目は総プレイ時間
-                    String time = sr.ReadLine();
-                    char[] delimiter = { ':' };
-                    String[] timeSplited = time.Split(delimiter);
-                    retTimes[i] = new TimeSpan(Int32.Parse(timeSplited[0])
-                                                , Int32.Parse(timeSplited[1])
-                                                , Int32.Parse(timeSplited[2])
-                                              );
-
-                    sr.Dispose();
+                        //３行目は総プレイ時間
+                        String time = sr.ReadLine();
+                        char[] delimiter = { ':' };
+                        String[] timeSplited = time.Split(delimiter);
+                        retTimes[i] = new TimeSpan(Int32.Parse(timeSplited[0])
+                                                    , Int32.Parse(timeSplited[1])
+                                                    , Int32.Parse(timeSplited[2])
+                                                  );
+                    }
+                    catch (Exception)
+                    {
+                        // 総プレイ時間が読めない場合は0とし、ロード時に不正なファイルとして報告する
+                        retTimes[i] = new TimeSpan(0, 0, 0);
+                    }
+                    finally
+                    {
+                        sr.Dispose();
+                    }
                 }
                 else
                 {
@@ -752,6 +785,22 @@ namespace VellaLin
         /// <returns>正常に終了したらtrue</returns>
         public bool configSave()
         {
+            // ストレージが確保できていない場合は保存できない
+            if (configFilePath == null)
+            {
+                Guide.BeginShowMessageBox( PlayerIndex.One,
+                                        "エラー",
+                                        "コンフィグの保存先のパスが不正です." +
+                                        "\nGameState.configSave()",
+                                        Common.MsgButton,
+                                        0,
+                                        MessageBoxIcon.Error,
+                                        null,
+                                        null
+                                     );
+                return false;
+            }
+
             // 保存用ファイルを開く
             StreamWriter fw = new StreamWriter(configFilePath);
 

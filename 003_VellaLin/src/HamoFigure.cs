@@ -657,8 +657,7 @@ namespace VellaLin
 
         protected override void _setFaceSurprize()
         {
-            // initFace is not called here, so layers left visible by an earlier face setting stay
-            // visible alongside these.
+            // setFaceSurprize has already run initFace, so no layer of an earlier face stays visible.
             face_surprize.CalcVisible 
                 = (msecProgressTime) =>
                   {

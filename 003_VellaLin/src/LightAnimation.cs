@@ -66,6 +66,7 @@ namespace VellaLin
                 if (isLighten)
                 {
                     lightSize = new Vector2(lightSizeFin.X, lightSizeFin.Y); //アニメーションをFinシーンに設定
+                    animatioStartTime = 0; // 次のUpdateで終了扱いにする
                 }
                 else
                 {

@@ -510,8 +510,7 @@ namespace VellaLin {
 				/// </summary>
 				/// <returns></returns>
 				protected override void _setFaceSurprize() {
-						// Unlike the other face setters, this one does not call initFace first.
-						// Layers left visible by an earlier face stay as they were.
+						// setFaceSurprize has already run initFace, so no layer of an earlier face stays visible.
 						face_surprize.CalcVisible = delegate(double msecProgressTime) {
 								// まばたき処理
 								if (!blinkTime.HasValue) {

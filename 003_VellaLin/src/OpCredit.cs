@@ -103,6 +103,7 @@ namespace VellaLin {
 					// starts. Example: a skip at 4000 ms fades from 5000 ms to 6000 ms.
 					msecFadeoutBeginTime = msecProgressRealTime + msecLogoTime;
 					movieCanceled = true;
+					videoPlayer.Stop();
 				}
 			}
 			base.Update(gameTime);

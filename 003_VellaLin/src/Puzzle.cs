@@ -2171,10 +2171,10 @@ namespace VellaLin
 
                     //移行
                     double temp1_shiftPath = 0.3;
-                    // Rows fade out in a staggered way from the top. Row y starts at 0.07 × y and
-                    // reaches zero 0.3 later. Example: row 5 fades from 0.35 to 0.65 of the first
-                    // half.
-                    double temp2_shiftPathPerBlockBlockNum = (1 - temp1_shiftPath) / blockNum.X;
+                    // Rows fade out in a staggered way from the top. Row y starts at 0.7 / 17 × y and
+                    // reaches zero 0.3 later. Example: row 5 fades from about 0.21 to 0.51 of the
+                    // first half, and the last row, 16, from about 0.66 to 0.96.
+                    double temp2_shiftPathPerBlockBlockNum = (1 - temp1_shiftPath) / blockNum.Y;
                     for (int xTemp = 0; xTemp < blockNum.X; ++xTemp)
                     {
                         for (int yTemp = 0; yTemp < blockNum.Y; ++yTemp)
@@ -2440,7 +2440,7 @@ namespace VellaLin
                     (byte)(((10 - (shownTotalScore - 90)) * colorVeryGood.A + (shownTotalScore - 90) * colorExcellent.A) / 10));
                 // The scale grows within a tier toward the next font's height, so the size does
                 // not jump when the font changes.
-                nowScoreFontRatio = (float)(1.0 + (initHeightScore1 / initHeightScore2 - 1.0f) * ((shownTotalScore - 90) / 20.0));
+                nowScoreFontRatio = (float)(1.0 + (initHeightScore1 / initHeightScore2 - 1.0f) * ((shownTotalScore - 90) / 10.0));
             }
 
             else if (shownTotalScore >= 70)

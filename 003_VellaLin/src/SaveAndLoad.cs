@@ -148,8 +148,8 @@ namespace VellaLin
                 E.Update(gameTime, msecProgressTime);
             });
 
-            //　最初の画面表示が始まって、終わったら
-            if (msecProgressTime >= msecFadeinDur && msecSelDispBeginTime==null)
+            //　最初の画面表示が始まって、終わったら（キャンセルのフェードアウト中は受け付けない）
+            if (msecProgressTime >= msecFadeinDur && msecSelDispBeginTime==null && msecFadeoutBeginTime==null)
             {
                 bool soundFlag = false;
                 // After any key that made a sound, further input is ignored for 200 ms, so a held

@@ -22,6 +22,8 @@ namespace VellaLin
             actions = new List<ScenarioAction>();
             isEndAll = false;
             isEndAction = false;
+            isEndCurrentFigureAction = new List<bool>();
+            isEndCurrentBGMSetting = new List<bool>();
         }
                 
         /// <summary>
@@ -95,8 +97,15 @@ namespace VellaLin
             return ret;
         }
         /// <summary>
-        /// Appended actions only extend the list; the flags of the current action are not changed.
+        /// Appended actions only extend the list; the flags of the current action are not changed,
+        /// except that the first action added to an empty scenario becomes current with its flags.
         /// </summary>
-        public void addAction(ScenarioAction actionToAdd) {actions.Add(actionToAdd);}
+        public void addAction(ScenarioAction actionToAdd) {
+            actions.Add(actionToAdd);
+            if (actions.Count() == 1) {
+                actionToAdd.Name.ForEach(E => isEndCurrentFigureAction.Add(false));
+                actionToAdd.BGMName.ForEach(E => isEndCurrentBGMSetting.Add(false));
+            }
+        }
     }
 }

@@ -89,6 +89,19 @@ namespace VellaLin.Tests
         }
 
         [Fact]
+        public void EnterDuringTheFadeOutOfACancelledSaveWritesNothing()
+        {
+            TestGame game = new TestGame();
+            onMap(game, "森のどんぐりたち");
+            game.Press(Keys.X, Keys.Down, Keys.Enter);
+            game.RunUntil<Save>();
+            game.Run(1000);
+            game.Press(Keys.Back, Keys.Enter);
+            Assert.Equal("Save Ended Canseld", game.RunUntilEnded());
+            Assert.Equal("001:02:03", File.ReadAllLines(Path.Combine(game.Storage, "savefile1.sv"))[2]);
+        }
+
+        [Fact]
         public void ContinuingRefusesAnEmptySlotAndLoadsASavedOne()
         {
             TestGame game = new TestGame();

@@ -75,6 +75,18 @@ namespace VellaLin.Tests
         }
 
         [Fact]
+        public void AScenarioBuiltActionByActionWaitsForTheFiguresOfItsFirstAction()
+        {
+            Scenario scenario = new Scenario();
+            scenario.addAction(new ScenarioAction("はじめまして", new List<string> { "hamo" }, new List<string> { "b_nomove" },
+                new List<Vector2> { Vector2.Zero }, new List<double> { 0 }, new List<bool> { false }, new List<string>(), new List<double>()));
+
+            Assert.False(scenario.isEndFigureAction());
+            scenario.endFigureAction(0);
+            Assert.True(scenario.isEndFigureAction());
+        }
+
+        [Fact]
         public void AMalformedLineStopsTheBuild()
         {
             Assert.Throws<System.FormatException>(() => process("action:", "hamo,b_nomove,0,100.5,200,false"));

@@ -542,7 +542,6 @@ namespace VellaLin
                                                         null,
                                                         null
                                                      );
-                            sr.Dispose();
                             return false;
                         }
 
@@ -571,7 +570,6 @@ namespace VellaLin
                                                         null,
                                                         null
                                                      );
-                            sr.Dispose();
                             return false;
                         }
 
@@ -615,7 +613,6 @@ namespace VellaLin
                                                         null,
                                                         null
                                                      );
-                            sr.Dispose();
                             return false;
                         }
 
@@ -645,7 +642,6 @@ namespace VellaLin
                                                         null,
                                                         null
                                                      );
-                            sr.Dispose();
                             return false;
                         }
                     }
@@ -664,7 +660,6 @@ namespace VellaLin
                         return false;
                     }
 
-                    sr.Dispose();
                     return true;
                 }
                 catch (Exception)

@@ -976,7 +976,7 @@ namespace VellaLin
                 {
                     // The argument runs from -π/2 to π/2 over the nod, so the angle goes 0 →
                     // -width → 0. For the 400 ms nod the peak is -0.01 rad at 200 ms.
-                    return (float)(-1 * feedbackWidth[currentFeedbackFreq / 2] * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)feedbackTime - (double)feedbackFreq[currentFeedbackFreq] / 2) / ((double)feedbackFreq[currentFeedbackFreq] / 2)));
+                    return (float)(-1 * feedbackWidth[currentFeedbackFreq / 2] * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)feedbackTime - feedbackFreq[currentFeedbackFreq] / 2) / (feedbackFreq[currentFeedbackFreq] / 2)));
                 }
                 return 0;
             };
@@ -998,7 +998,7 @@ namespace VellaLin
                 // なんらかの処理をしている時間ならば、回転の処理
                 if (msecProgressTime - feedbackTime < feedbackFreq[currentFeedbackFreq])
                 {
-                    return (float)(-1 * feedbackWidth[currentFeedbackFreq / 2] * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)feedbackTime - (double)feedbackFreq[currentFeedbackFreq] / 2) / ((double)feedbackFreq[currentFeedbackFreq] / 2)));
+                    return (float)(-1 * feedbackWidth[currentFeedbackFreq / 2] * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)feedbackTime - feedbackFreq[currentFeedbackFreq] / 2) / (feedbackFreq[currentFeedbackFreq] / 2)));
                 }
                 return 0;
             };
@@ -1020,7 +1020,7 @@ namespace VellaLin
                 // 動き開始直後（動き終了後は動かさない）
                 if (msecProgressTime - behStartTime < wonderDur && endTime != null && endTime >= msecProgressTime)
                 {
-                    rad = -1 * wonderWidth * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime - wonderDur) / ((double)wonderDur));
+                    rad = -1 * wonderWidth * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime - wonderDur) / wonderDur);
                 }
                 else
                 {
@@ -1053,7 +1053,7 @@ namespace VellaLin
                 {
                     // Uses the same curve as the head at 0.9 of its depth. The held angle is
                     // therefore -0.225 rad.
-                    rad = -1 * wonderWidth * 0.9 * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime - wonderDur) / ((double)wonderDur));
+                    rad = -1 * wonderWidth * 0.9 * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime - wonderDur) / wonderDur);
                 }
                 else
                 {
@@ -1141,7 +1141,7 @@ namespace VellaLin
                 // 動き開始直後（動き終了後は動かさない）
                 if (msecProgressTime - behStartTime < wonderDur && endTime != null && endTime >= msecProgressTime)
                 {
-                    rad = -1 * wonderWidth * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime) / ((double)wonderDur));
+                    rad = -1 * wonderWidth * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime) / wonderDur);
                 }
                 else
                 {
@@ -1173,7 +1173,7 @@ namespace VellaLin
                 if (msecProgressTime - behStartTime < wonderDur && endTime != null && endTime >= msecProgressTime)
                 {
                     // Same curve as the head at 0.9 of its depth, starting at -0.225 rad.
-                    rad = -1 * wonderWidth * 0.9 * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime) / ((double)wonderDur));
+                    rad = -1 * wonderWidth * 0.9 * System.Math.Cos(Math.PI / 2 * (msecProgressTime - (double)behStartTime) / wonderDur);
                 }
                 else
                 {

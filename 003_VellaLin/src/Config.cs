@@ -261,7 +261,7 @@ namespace VellaLin
                                     // Volume is count over maxVolumeCount, so 13 steps give 13 /
                                     // 20 = 0.65. The category is set again even when the count was
                                     // already at its limit.
-                                    gameState.MusicVolume = (float)musicVolumeCount / (float)maxVolumeCount;
+                                    gameState.MusicVolume = musicVolumeCount / (float)maxVolumeCount;
                                     AudioCategory tempCategory = audio.GetCategory("Music");
                                     tempCategory.SetVolume(gameState.MusicVolume);
                                     break;
@@ -273,7 +273,7 @@ namespace VellaLin
                                     else {
                                         seVolumeCount = maxVolumeCount;
                                     }
-                                    gameState.SEVolume = (float)seVolumeCount / (float)maxVolumeCount;
+                                    gameState.SEVolume = seVolumeCount / (float)maxVolumeCount;
                                     AudioCategory tempCategory1 = audio.GetCategory("Default");
                                     tempCategory1.SetVolume(gameState.SEVolume);
                                     break;
@@ -299,7 +299,7 @@ namespace VellaLin
                                     else {
                                         musicVolumeCount = 0;
                                     }
-                                    gameState.MusicVolume = (float)musicVolumeCount / (float)maxVolumeCount;
+                                    gameState.MusicVolume = musicVolumeCount / (float)maxVolumeCount;
                                     AudioCategory tempCategory = audio.GetCategory("Music");
                                     tempCategory.SetVolume(gameState.MusicVolume);
                                     break;
@@ -311,7 +311,7 @@ namespace VellaLin
                                     else {
                                         seVolumeCount = 0;
                                     }
-                                    gameState.SEVolume = (float)seVolumeCount / (float)maxVolumeCount;
+                                    gameState.SEVolume = seVolumeCount / (float)maxVolumeCount;
                                     AudioCategory tempCategory1 = audio.GetCategory("Default");
                                     tempCategory1.SetVolume(gameState.SEVolume);
                                     break;
@@ -407,19 +407,19 @@ namespace VellaLin
                 else {
                     spriteBatch.Draw( roundTexture, roundPos[1], Color.White );
                 }
-                Vector2 began = new Vector2((float)musicBarRect.Left, (float)musicBarRect.Top);
+                Vector2 began = new Vector2(musicBarRect.Left, musicBarRect.Top);
                 for( int i = 0; i < musicVolumeCount; ++i ) {
                     spriteBatch.Draw(barTexture, began, Color.White);
                     // Each step moves 220 / 20 = 11 px, so 20 segments fill the 220 px bar
                     // exactly.
-                    began.X += (float)musicBarRect.Width / (float)maxVolumeCount;
+                    began.X += musicBarRect.Width / (float)maxVolumeCount;
                 }
 
-                began = new Vector2( (float)SEBarRect.Left, (float)SEBarRect.Top );
+                began = new Vector2( SEBarRect.Left, SEBarRect.Top );
                 for( int i = 0; i < seVolumeCount; ++i ) {
                     spriteBatch.Draw(barTexture, began, Color.White);
                     // The sound-effect bar uses the same 11 px step as the music bar.
-                    began.X += (float)SEBarRect.Width / (float)maxVolumeCount;
+                    began.X += SEBarRect.Width / (float)maxVolumeCount;
                 }
             }
 

@@ -283,7 +283,7 @@ namespace VellaLin
                         // 2500 ms into a 3000 ms intro gives 255 * 500 / 900 = 141.6, stored as
                         // 141. A byte can never be below 0 or above 255, so the clamp below never
                         // changes the value.
-                        byte experiment = (byte)(255 * (msecBeginningDur - (double)((msecProgressTime - msecBeginningBeginTime))) / (double)msecBeginningFadeOutDur);
+                        byte experiment = (byte)(255 * (msecBeginningDur - (double)((msecProgressTime - msecBeginningBeginTime))) / msecBeginningFadeOutDur);
                         if (experiment < 0)
                             experiment = 0;
                         else if (experiment > 255)
@@ -400,7 +400,7 @@ namespace VellaLin
                                             / (placeNameFlowerAnimationDur/2));
                                     }
                                     else
-                                        fAlpha = (byte)0;
+                                        fAlpha = 0;
                                 }
                                 else
                                     fAlpha = 0;

@@ -266,13 +266,13 @@ namespace VellaLin
                     // Goes from 255 at 200 ms to 0 at 700 ms, e.g. 450 ms gives 255 - 255*250/500
                     // = 127.
                     chainStrColor.A = (byte)(255 - 255 * (totalPuzzleTime - msecAnimationBeginTime - msecChainStrFadeBeginTime) / (msecAnimationDur - msecChainStrFadeBeginTime));
-                    if (chainStrColor.A < 0) chainStrColor.A = (byte)0 ; else if (chainStrColor.A > 255) chainStrColor.A = (byte)255;
+                    if (chainStrColor.A < 0) chainStrColor.A = 0; else if (chainStrColor.A > 255) chainStrColor.A = 255;
                 }
 
             }
 
 
-            byte flowerColorA = (byte)255;
+            byte flowerColorA = 255;
             if (totalPuzzleTime - msecAnimationBeginTime < msecFlowerFadeInEndTime)
             {
                 // Ramps 0 to 255 over the first 100 ms, e.g. 50 ms gives 127.

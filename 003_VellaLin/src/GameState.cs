@@ -374,7 +374,7 @@ namespace VellaLin
             {
                 // Relies on consecutive enum values. STAGE_AD is excluded above, so the result
                 // stays inside stageItems.
-                currentStage = (stageID)(currentStage + 1);
+                currentStage = currentStage + 1;
                 if (currentStage > currentMaxStage)
                 {
                     currentMaxStage = currentStage;
@@ -443,7 +443,7 @@ namespace VellaLin
                 }
 
                 //総プレイ時間
-                int hour = (int)(totalTime.Days * 24 + totalTime.Hours);
+                int hour = totalTime.Days * 24 + totalTime.Hours;
                 if (hour > 999)
                 {
                     hour = 999;

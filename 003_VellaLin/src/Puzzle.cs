@@ -1487,8 +1487,8 @@ namespace VellaLin
                     chainNums[(int)E.X, j] = chainNums[(int)E.X, j - 1];
                     chainNums[(int)E.X, j - 1] = 0;
 
-                    Vector2 newV = new Vector2(E.X, (float)(j));
-                    Vector2 oldV = new Vector2(E.X, (float)(j - 1));
+                    Vector2 newV = new Vector2(E.X, j);
+                    Vector2 oldV = new Vector2(E.X, j - 1);
 
                     // Cells later in this list may sit in the same column above this one. They
                     // have just moved down a row, so their recorded positions are updated here.
@@ -2091,7 +2091,7 @@ namespace VellaLin
             // draw information , stop menu
             if (isPuzzleDo)
             {
-                spriteBatch.DrawString(archievementFont, this.getArchievementStr(), new Vector2((float)archievementRect.Left, (float)archievementRect.Top), this.archievementColor);
+                spriteBatch.DrawString(archievementFont, this.getArchievementStr(), new Vector2(archievementRect.Left, archievementRect.Top), this.archievementColor);
 
                 // The last field shows tenths of a second: 1,234 ms shows as 2.
                 string drawString = string.Format("{0:00}：{1:00}：{2:0}", this.totalPuzzleTime.Minutes, this.totalPuzzleTime.Seconds, this.totalPuzzleTime.Milliseconds / 100);
@@ -2147,7 +2147,7 @@ namespace VellaLin
                         noRotBlick.ForEach(E =>
                         {
                             Color tempColor = this.blockColors[nextBlockColors[i, col]];
-                            tempColor.A = (byte)((double)255 - (double)255 * animationProgressRatio_block);
+                            tempColor.A = (byte)(255 - 255 * animationProgressRatio_block);
 
                             if (i == 0)
                             {
@@ -2184,7 +2184,7 @@ namespace VellaLin
                                 byte temp5_alphaColor;
                                 if ((double)animationProgressRatio_block > temp2_shiftPathPerBlockBlockNum * yTemp + temp1_shiftPath)
                                 {
-                                    temp5_alphaColor = (byte)(0);
+                                    temp5_alphaColor = 0;
                                 }
                                 else if ((double)animationProgressRatio_block > temp2_shiftPathPerBlockBlockNum * yTemp)
                                 {
@@ -2200,7 +2200,7 @@ namespace VellaLin
                                 }
                                 else
                                 {
-                                    temp5_alphaColor = (byte)(255);
+                                    temp5_alphaColor = 255;
                                 }
 
                                 Color drawColor = new Color(this.blockColors[blockPos[xTemp, yTemp]].R, this.blockColors[blockPos[xTemp, yTemp]].G, this.blockColors[blockPos[xTemp, yTemp]].B, temp5_alphaColor);
@@ -2327,7 +2327,7 @@ namespace VellaLin
                     if (msecProgressTime - highScoreBeginTime < highScoreDur)// xx.x秒経過した時点で固定
                     {
                         // The high-score image fades in over highScoreDur, then stays opaque.
-                        temp.A = (byte)((double)((msecProgressTime - highScoreBeginTime) * (double)255) / highScoreDur);
+                        temp.A = (byte)((double)((msecProgressTime - highScoreBeginTime) * 255) / highScoreDur);
                     }
                     if (this.isHighScoreUp)
                     {

@@ -392,7 +392,7 @@ namespace VellaLin
             for (int i = 0; i < BlockSetting.blockNum(blocks[nextBlocks[nextBlocks.Length - 1]]); ++i)
             {
                 int c = nextBlockColors[nextBlocks.Length - 1, i];
-                if ((double)cNext[c] / (double)allBlockNum >= allow)
+                if (cNext[c] / (double)allBlockNum >= allow)
                 {
                     return false;
                 }
@@ -430,12 +430,12 @@ namespace VellaLin
                     shownBlockFillNumTotal++;
                     // The percentage is cut down to a whole number. For example, 169 of 200 cells
                     // gives 84.5, shown as 84.
-                    shownBlockFillPTotal = (int)((double)(shownBlockFillNumTotal) / (double)(Puzzle.blockNum.X * (Puzzle.blockNum.Y - Puzzle.blockDeadLine - 1)) * 100);
+                    shownBlockFillPTotal = (int)(shownBlockFillNumTotal / (double)(Puzzle.blockNum.X * (Puzzle.blockNum.Y - Puzzle.blockDeadLine - 1)) * 100);
                 }
                 else if (shownBlockFillNumTotal > blockFillNumTotal)
                 {
                     shownBlockFillNumTotal--;
-                    shownBlockFillPTotal = (int)((double)(shownBlockFillNumTotal) / (double)(Puzzle.blockNum.X * (Puzzle.blockNum.Y - Puzzle.blockDeadLine - 1)) * 100);
+                    shownBlockFillPTotal = (int)(shownBlockFillNumTotal / (double)(Puzzle.blockNum.X * (Puzzle.blockNum.Y - Puzzle.blockDeadLine - 1)) * 100);
                 }
             }
 

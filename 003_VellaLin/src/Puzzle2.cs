@@ -882,7 +882,7 @@ namespace VellaLin
 
             // Progress follows the shown count, not the real one. Clearing (archievement >= 1.0)
             // therefore waits until the count-up reaches goal; for example 10 / 10 = 1.0.
-            archievement = (double)shownCatchNumTotal / (double)goal;
+            archievement = shownCatchNumTotal / goal;
 
             if (archievement < 0)
             {

@@ -256,7 +256,7 @@ namespace VellaLin
 
             if (msecFadeoutBeginTime != null)
             {
-                if ((double)msecProgressTime - (double)msecFadeoutBeginTime >= msecFadeoutDur)
+                if (msecProgressTime - (double)msecFadeoutBeginTime >= msecFadeoutDur)
                 {
                     if (isSelected)
                     {
@@ -351,7 +351,7 @@ namespace VellaLin
             {
                 // The fade-in overlay runs from opaque to clear, e.g. at 250 ms alpha is 0.25 and
                 // the overlay is 191 of 255.
-                double alpha = (double)msecProgressTime / msecFadeinDur;
+                double alpha = msecProgressTime / msecFadeinDur;
                 Color col = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * (1.0 - alpha)));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), col);
             }
@@ -360,7 +360,7 @@ namespace VellaLin
             {
                 // The fade-out overlay runs from clear toward opaque over 1000 ms, and the result
                 // is reported when it completes.
-                double alpha = ((double)msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
+                double alpha = (msecProgressTime - (double)msecFadeoutBeginTime) / msecFadeoutDur;
                 Color col = new Color((byte)255, (byte)255, (byte)255, (byte)(255 * alpha));
                 spriteBatch.Draw(fadeTexture, new Vector2(0, 0), col);
             }

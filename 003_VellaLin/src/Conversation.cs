@@ -283,12 +283,12 @@ namespace VellaLin
                         // 2500 ms into a 3000 ms intro gives 255 * 500 / 900 = 141.6, stored as
                         // 141. A byte can never be below 0 or above 255, so the clamp below never
                         // changes the value.
-                        byte experiment = (byte)(255 * (msecBeginningDur - (double)((msecProgressTime - msecBeginningBeginTime))) / msecBeginningFadeOutDur);
-                        if (experiment < 0)
-                            experiment = 0;
-                        else if (experiment > 255)
-                            experiment = 255;
-                        beginningColor.A = experiment;
+                        byte beginningAlpha = (byte)(255 * (msecBeginningDur - (double)((msecProgressTime - msecBeginningBeginTime))) / msecBeginningFadeOutDur);
+                        if (beginningAlpha < 0)
+                            beginningAlpha = 0;
+                        else if (beginningAlpha > 255)
+                            beginningAlpha = 255;
+                        beginningColor.A = beginningAlpha;
                     }
                 }
                 else

@@ -2479,29 +2479,29 @@ namespace VellaLin
             // the score counts up.
             string str_totalScore = string.Format("{0, 3}", shownTotalScore);
 
-            Vector2 difContentHeightExa = scoreFont1.MeasureString(str_totalScore) - nowScoreFont.MeasureString(str_totalScore);
+            Vector2 difContentHeightScore = scoreFont1.MeasureString(str_totalScore) - nowScoreFont.MeasureString(str_totalScore);
 
             Vector2 currentFontSize = nowScoreFont.MeasureString(str_totalScore);
-            Vector2 scorePoint = new Vector2(totalScorePos.X, totalScorePos.Y + difContentHeightExa.Y - 30f);
+            Vector2 scorePoint = new Vector2(totalScorePos.X, totalScorePos.Y + difContentHeightScore.Y - 30f);
 
             // This offsets the draw point by half the size change, so the text grows around its
             // centre and not its top-left corner.
-            Vector2 scorePoint1ErovSiteru = new Vector2(
+            Vector2 scorePointScaled = new Vector2(
                 scorePoint.X + (1 - nowScoreFontRatio) * currentFontSize.X / 2,
                 scorePoint.Y + (1 - nowScoreFontRatio) * currentFontSize.Y / 2);
 
             spriteBatch.DrawString(nowScoreFont, str_totalScore,
-                scorePoint1ErovSiteru,
+                scorePointScaled,
                 nowScoreColor, 0.0f, Vector2.Zero, nowScoreFontRatio, SpriteEffects.None, 0f);
 
-            Vector2 difContentHeightErovSiteru = scoreFont1.MeasureString(str_totalScore) - archievementFont.MeasureString(str_totalScore);
+            Vector2 difContentHeightUnit = scoreFont1.MeasureString(str_totalScore) - archievementFont.MeasureString(str_totalScore);
 
-            Vector2 scorePoint2ErovSiteru = new Vector2(scorePoint1ErovSiteru.X + currentFontSize.X, totalScorePos.Y + difContentHeightErovSiteru.Y - 30);
+            Vector2 unitPoint = new Vector2(scorePointScaled.X + currentFontSize.X, totalScorePos.Y + difContentHeightUnit.Y - 30);
 
             spriteBatch.DrawString(
                     archievementFont,
                     "点",
-                    scorePoint2ErovSiteru,
+                    unitPoint,
                     nowScoreColor);
         }
 

@@ -9,11 +9,12 @@ namespace VellaLin.Tests
         [Fact]
         public void TheOpeningCreditsEndWhenTheirVideoEndsAndTheTitleFollows()
         {
+            // The clock starts before the game, whose first frame starts the video.
+            Stopwatch clock = Stopwatch.StartNew();
             TestGame game = new TestGame();
             Assert.IsType<OpCredit>(game.Components.Single());
 
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!(game.Components.Single() is Start) && clock.Elapsed.TotalSeconds < 15)
+            while (!(game.Components.Single() is Start) && clock.Elapsed.TotalSeconds < 20)
             {
                 game.RunOneFrame();
             }
